@@ -1,0 +1,20 @@
+using Anikin.Views.Anime;
+using Anikin.Views.Templates;
+using Berry.Maui;
+using Berry.Maui.Controls;
+using Cogwheel;
+using Cogwheel.Theming;
+using CommunityToolkit.Maui.Markup;
+using Microsoft.Maui.Controls;
+
+namespace Anikin.Views.Home
+{
+    public partial class AnimeTabView : DelayedView
+    {
+        /// <summary>
+        /// Each read builds a new DataTemplate, whose factory makes a fresh view per slide.
+        /// </summary>
+        private DataTemplate CarouselItemTemplate =>
+            new DataTemplate(() => new AnimeCarouselTemplateView());
+    }
+}
