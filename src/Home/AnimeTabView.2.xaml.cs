@@ -1,9 +1,6 @@
-using Anikin.Views.Anime;
 using Anikin.Views.Templates;
 using Berry.Maui;
 using Berry.Maui.Controls;
-using Cogwheel;
-using Cogwheel.Theming;
 using CommunityToolkit.Maui.Markup;
 using Microsoft.Maui.Controls;
 

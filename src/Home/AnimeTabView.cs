@@ -285,8 +285,8 @@ public partial class AnimeTabView : DelayedView
     }
 
     /// <summary>
-    /// Call only after InitializeComponent, because this finds "MainGrid" by name in the name
-    /// scope.
+    /// Call only after InitializeComponent, which puts the carousel's template selector in
+    /// Resources.
     /// </summary>
     private InvisibleCollectionView CreateCarouselCollectionView(string bindingPath)
     {
@@ -327,7 +327,7 @@ public partial class AnimeTabView : DelayedView
                     }
                 },
             },
-            ItemTemplate = this.FindByName<Microsoft.Maui.Controls.Grid>("MainGrid").Resources["MainDataTemplateSelector"] as MainDataTemplateSelector,
+            ItemTemplate = Resources["AnimeCarouselDataTemplateSelector"] as MainDataTemplateSelector,
         }
         .Invoke(cv => cv.SetBinding(ItemsView.ItemsSourceProperty, new Binding(bindingPath)))
         .Invoke(cv => cv.SetBinding(IsVisibleProperty, 

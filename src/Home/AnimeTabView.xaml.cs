@@ -1,16 +1,36 @@
-using Woka.VectorIcons;
+using Berry.Maui.Controls;
+using Anikin.Views.Templates;
 
 namespace Anikin.Views.Home;
 
 public partial class AnimeTabView : DelayedView
 {
+    /// <summary>
+    /// Builds the card of each anime in the lists.
+    /// </summary>
+    DataTemplate MainTemplate { get; }
+
     public AnimeTabView()
     {
+        InitializeComponent();
+
         // The factory runs for each materialized item, giving every item its own card.
         MainTemplate = new DataTemplate(() =>
         {
             var card = new AnimeItemView();
             return card;
         });
+
+        // A DataTemplate keeps the anime list from being built at construction; it is created only
+        // when the tab is shown.
+        DelayedContent = new DataTemplate(LoadDataTemplate);
+
+        CarouselContent.Content = CreateCarouselCollectionView("PopularMedias");
     }
+
+    object CreateAnimeInfoDataTemplate() => MainTemplate.CreateContent();
+
+    object CreateAnimeCarouselDataTemplate() => CarouselItemTemplate.CreateContent();
+
+    object CreateRangeTemplate() => LoadDataTemplate();
 }

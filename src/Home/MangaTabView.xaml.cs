@@ -1,7 +1,6 @@
 using Anikin.ViewModels.Home;
+using Anikin.Views.Templates;
 using Jita.AniList.Models;
-using Anikin.Utils;
-using Anikin.Models.Manga;
 using Berry.Maui.Behaviors;
 using Berry.Maui.Controls;
 using CommunityToolkit.Maui.Behaviors;
@@ -17,10 +16,29 @@ public partial class MangaTabView : DelayedView
 	/// <summary>
 	/// Calls the code-built InitializeComponent below.
 	/// </summary>
+	MangaTabView @this;
+	Grid MainGrid;
+	ContentView CarouselContent;
+	Grid NavGrid;
+
 	public MangaTabView()
 	{
 		InitializeComponent();
+
+		var carousel = new InvisibleCollectionView
+		{
+			ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
+			ItemTemplate = (DataTemplateSelector)Resources["MangaCarouselDataTemplateSelector"],
+		};
+		carousel.SetBinding(ItemsView.ItemsSourceProperty, nameof(MangaHomeViewModel.PopularMedias));
+		CarouselContent.Content = carousel;
 	}
+
+	object LoadMangaInfoDataTemplate() => new MangaItemView();
+
+	object LoadMangaCarouselDataTemplate() => new MangaCarouselTemplateView();
+
+	object LoadRangeTemplate() => new AnimeTypeRangeTemplateView();
 
 	/// <summary>
 	/// Builds the whole tab in code; every converter, template and selector is also stored in

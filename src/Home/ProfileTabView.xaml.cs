@@ -3,7 +3,6 @@ using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Maui.Views;
 using Jita.AniList.Enums;
 using Jita.AniList.Models;
-using Jita.Aniskip.Models;
 
 namespace Anikin.Views.Home;
 

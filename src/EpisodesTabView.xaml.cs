@@ -1,0 +1,48 @@
+using Anikin.Views.Templates;
+
+namespace Anikin.Views;
+
+/// <summary>An anime's episodes: the provider match, the dub switch, the layouts and the ranges.</summary>
+public partial class EpisodesTabView : ContentView
+{
+    EpisodesTabView @this;
+
+    public EpisodesTabView()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>Creates one view of a template each time the template is used.</summary>
+    abstract class TemplateFactory
+    {
+        internal object[] parentValues;
+        internal EpisodesTabView root;
+
+        internal abstract object LoadDataTemplate();
+    }
+
+    sealed class sg_dtfactory____XamlGeneratedDataTemplate_0 : TemplateFactory
+    {
+        internal override object LoadDataTemplate() => new AnimeInfoTemplateView();
+    }
+
+    sealed class sg_dtfactory____XamlGeneratedDataTemplate_1 : TemplateFactory
+    {
+        internal override object LoadDataTemplate() => new EpisodeTemplateView();
+    }
+
+    sealed class sg_dtfactory____XamlGeneratedDataTemplate_2 : TemplateFactory
+    {
+        internal override object LoadDataTemplate() => new FullEpisodeTemplateView();
+    }
+
+    sealed class sg_dtfactory____XamlGeneratedDataTemplate_3 : TemplateFactory
+    {
+        internal override object LoadDataTemplate() => new SemiEpisodeTemplateView();
+    }
+
+    sealed class sg_dtfactory____XamlGeneratedDataTemplate_4 : TemplateFactory
+    {
+        internal override object LoadDataTemplate() => new AnimeTypeRangeTemplateView();
+    }
+}

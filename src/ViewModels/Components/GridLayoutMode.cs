@@ -1,0 +1,8 @@
+namespace Anikin.ViewModels.Components;
+
+public enum GridLayoutMode
+{
+    Full,
+    Semi,
+    Compact,
+}
