@@ -78,6 +78,9 @@ sealed class TestApp : IDisposable
     public static Task Tap(Element element, bool longPress = false)
     {
         var touch = element.Behaviors().OfType<TouchBehavior>().FirstOrDefault();
+        var tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+        if (tap is not null && !longPress)
+            return Run(tap.Command, tap.CommandParameter);
         if (touch is null)
             return Tap(element.Parent, longPress);
         return longPress ? Run(touch.LongPressCommand, touch.LongPressCommandParameter) : Run(touch.Command, touch.CommandParameter);
