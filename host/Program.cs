@@ -12,7 +12,7 @@ var app = mauiApp.Services.GetRequiredService<IApplication>();
 var window = (Window)app.CreateWindow(null);
 var home = mauiApp.Services.GetRequiredService<HomeViewModel>();
 home.SelectedTabIndex = Math.Max(0, Array.IndexOf(["anime", "profile", "manga"], args.FirstOrDefault()));
-((IWindow)window).Created();
+DeviceStandIns.Show(window);
 await home.StartAsync();
 await home.LoadTabAsync(home.SelectedTabIndex);
 

@@ -48,7 +48,7 @@ sealed class TestApp : IDisposable
         app.Window = (Window)app.Maui.Services.GetRequiredService<IApplication>().CreateWindow(null);
         app.Home = app.Maui.Services.GetRequiredService<HomeViewModel>();
         app.Home.SelectedTabIndex = tab;
-        ((IWindow)app.Window).Created();
+        DeviceStandIns.Show(app.Window);
         await app.Home.StartAsync();
         return app;
     }

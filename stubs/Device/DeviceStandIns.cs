@@ -2,6 +2,8 @@
 // clipboard, launcher, app info and sign-in that MAUI's Essentials leave unimplemented on plain
 // net10.0. host/ and the tests install it before the app starts.
 using System.Reflection;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Animations;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Authentication;
@@ -31,8 +33,32 @@ public static class DeviceStandIns
         DependencyService.RegisterSingleton<IFontNamedSizeService>(new StandInFontSizes());
     }
 
+    /// <summary>Shows the app's window, as the phone does once the app has made it.</summary>
+    public static void Show(Window window)
+    {
+        window.Handler = new StandInWindowHandler();
+        ((IWindow)window).Created();
+    }
+
     static void Set(Type type, string method, object value) =>
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [value]);
+}
+
+/// <summary>The window's renderer; it gives the views the animation manager they animate with.</summary>
+class StandInWindowHandler : IElementHandler
+{
+    public IMauiContext MauiContext { get; } = new MauiContext(new ServiceCollection()
+        .AddSingleton<IAnimationManager>(new AnimationManager(new Ticker()))
+        .BuildServiceProvider());
+
+    public object PlatformView => null;
+    public IElement VirtualView { get; private set; }
+
+    public void SetMauiContext(IMauiContext mauiContext) { }
+    public void SetVirtualView(IElement view) => VirtualView = view;
+    public void UpdateValue(string property) { }
+    public void Invoke(string command, object args = null) { }
+    public void DisconnectHandler() { }
 }
 
 /// <summary>Runs dispatched work at once, on the calling thread.</summary>

@@ -97,8 +97,8 @@ public static class Screen
         if (template is DataTemplateSelector selector)
             template = selector.SelectTemplate(item, list);
         var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
-        view.BindingContext = item;
         view.Parent = list;
+        view.BindingContext = item;
         cells.Add((item, view));
         return view;
     }
