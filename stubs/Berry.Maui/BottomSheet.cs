@@ -79,6 +79,7 @@ public class BottomSheet : ContentView
     public Task ShowAsync()
     {
         SelectedDetent ??= Detents.FirstOrDefault(d => d.IsDefault) ?? Detents.FirstOrDefault();
+        Parent ??= Application.Current?.Windows.LastOrDefault()?.Page;
         Showing.Add(this);
         Shown?.Invoke(this, EventArgs.Empty);
         return Task.CompletedTask;

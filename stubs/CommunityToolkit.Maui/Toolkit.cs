@@ -44,6 +44,7 @@ namespace CommunityToolkit.Maui.Extensions
         /// <summary>Shows the popup and gives the value that CloseAsync closes it with.</summary>
         public static Task<object> ShowPopupAsync(this Page page, Popup popup)
         {
+            popup.Parent = page;
             Popup.Showing.Add(popup);
             return popup.Result;
         }
@@ -135,7 +136,9 @@ namespace CommunityToolkit.Maui.Behaviors
             bindable.BindingContextChanged += OnBindingContextChanged;
             _event = bindable.GetType().GetEvent(EventName)
                 ?? throw new ArgumentException($"{bindable.GetType().Name} has no event {EventName}");
-            _handler = Delegate.CreateDelegate(_event.EventHandlerType, this, nameof(OnEvent));
+            var arguments = _event.EventHandlerType.GetMethod("Invoke").GetParameters()[1].ParameterType;
+            var onEvent = typeof(EventToCommandBehavior).GetMethod(nameof(OnEvent), BindingFlags.NonPublic | BindingFlags.Instance);
+            _handler = Delegate.CreateDelegate(_event.EventHandlerType, this, onEvent.MakeGenericMethod(arguments));
             _event.AddEventHandler(bindable, _handler);
         }
 
@@ -148,8 +151,10 @@ namespace CommunityToolkit.Maui.Behaviors
 
         void OnBindingContextChanged(object sender, EventArgs e) => BindingContext = ((BindableObject)sender).BindingContext;
 
-        void OnEvent(object sender, EventArgs e)
+        void OnEvent<TEventArgs>(object sender, TEventArgs e)
         {
+            // The view may raise the event while it takes a new BindingContext: bind to it first.
+            BindingContext = ((BindableObject)sender).BindingContext;
             var parameter = CommandParameter ?? e;
             if (Command?.CanExecute(parameter) == true)
                 Command.Execute(parameter);
