@@ -66,6 +66,8 @@ public class MangaPageTests
         using var _ = app;
         await Run(Find<Button>(app.Page, b => b.Text == "Wrong Title?").Command);
         var sheet = Assert.IsType<ProviderSearchSheet>(Sheet);
+        var image = (Controls.BerryUriImageSource)Find<Image>(Find<Views.ProviderMangaItemView>(sheet, v => v.BindingContext is Juro.Core.Models.Manga.IMangaResult { Id: "m2" })).Source;
+        Assert.Equal(("https://img.test/side.png", "https://alpha.test"), (image.Uri.ToString(), image.Headers["Referer"]));
         await Tap(Text(sheet, "Blue Pages Side Story"));
         Assert.Null(Sheet);
         Assert.Equal(["side chapter 1"], Chapters(app));

@@ -140,7 +140,7 @@ sealed class TestApp : IDisposable
         ("manga-alpha.json", $$"""
             {"key":"alpha","name":"Alpha Manga","kind":"Manga","headers":{"Referer":"https://alpha.test"},"items":[
               {"id":"m1","title":"Blue Pages","chapters":{{Chapters("alpha", 3)}}},
-              {"id":"m2","title":"Blue Pages Side Story","chapters":{{Chapters("side", 1)}}}]}
+              {"id":"m2","title":"Blue Pages Side Story","image":"https://img.test/side.png","chapters":{{Chapters("side", 1)}}}]}
             """),
         ("manga-beta.json", $$"""
             {"key":"beta","name":"Beta Manga","kind":"Manga","items":[

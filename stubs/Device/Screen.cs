@@ -44,11 +44,12 @@ public static class Screen
             Switch toggle => $"Switch {(toggle.IsToggled ? "on" : "off")}",
             Picker picker => $"Picker {picker.SelectedItem}",
             ActivityIndicator => "(loading)",
+            MaterialUnderlinedTabItem tab => tab.IsSelected ? "Tab (selected)" : "Tab",
             ItemsView list => $"List ({Realize(list).Count} shown)",
             _ => null,
         };
         if (line is not null)
-            text.Append(' ', depth * 2).AppendLine(line);
+            text.Append(' ', depth * 2).AppendLine(string.Concat(line.Select(c => c is >= '\uE000' and <= '\uF8FF' ? $"\\u{(int)c:X4}" : $"{c}")));
         var children = element is ItemsView itemsView
             ? Realize(itemsView)
             : ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>();
