@@ -25,10 +25,13 @@ public class UpdateAndExtensionTests
     }
 
     [Fact]
-    public async Task AnOlderReleaseOffersNothing()
+    public async Task AnOlderReleaseOrAnUnreachableServerOffersNothingAndStopsNothing()
     {
         using var app = await StartAsync(before: Release("anikin", "anikin", "v0.9.0", "anikin.apk", "old"));
         Assert.Null(Sheet);
+        using var offline = await StartAsync(before: app => app.GitHub.Dispose());
+        Assert.Null(Sheet);
+        Assert.NotEmpty(offline.Home.AnimeHomeViewModel.PopularMedias);
     }
 
     /// <summary>Opens an anime with no provider installed and answers the popup that asks for one.</summary>
