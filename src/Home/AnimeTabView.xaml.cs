@@ -1,5 +1,5 @@
-using Berry.Maui.Controls;
 using Anikin.Views.Templates;
+using Berry.Maui.Controls;
 
 namespace Anikin.Views.Home;
 

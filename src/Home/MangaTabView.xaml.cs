@@ -13,14 +13,14 @@ namespace Anikin.Views.Home;
 
 public partial class MangaTabView : DelayedView
 {
-	/// <summary>
-	/// Calls the code-built InitializeComponent below.
-	/// </summary>
 	MangaTabView @this;
 	Grid MainGrid;
 	ContentView CarouselContent;
 	Grid NavGrid;
 
+	/// <summary>
+	/// Calls the code-built InitializeComponent below.
+	/// </summary>
 	public MangaTabView()
 	{
 		InitializeComponent();
