@@ -27,6 +27,10 @@ public class ProviderService(IGitHubClient gitHubClient, Models.Settings setting
         return GetProviders(kind);
     }
 
+    /// <summary>The result whose title is the query, case aside, else the first one.</summary>
+    public static T BestMatch<T>(IEnumerable<T> results, Func<T, string> title, string query) =>
+        results.FirstOrDefault(r => string.Equals(title(r), query, StringComparison.OrdinalIgnoreCase)) ?? results.FirstOrDefault();
+
     /// <summary>Downloads the extension files of the latest release of a GitHub repository.</summary>
     public async Task InstallAsync(string repoUrl)
     {
@@ -45,9 +49,8 @@ public class ProviderService(IGitHubClient gitHubClient, Models.Settings setting
         {
             var release = await gitHubClient.Repository.Release.GetLatest(parts[0], parts[1]);
             Directory.CreateDirectory(Folder);
-            using var http = new HttpClient();
             foreach (var asset in release.Assets.Where(a => a.Name.EndsWith(".json")))
-                await File.WriteAllBytesAsync(Path.Combine(Folder, asset.Name), await http.GetByteArrayAsync(asset.BrowserDownloadUrl));
+                await Downloads.SaveAsync(asset.BrowserDownloadUrl, Path.Combine(Folder, asset.Name));
         }
         catch (NotFoundException)
         {

@@ -1,4 +1,5 @@
 using Anikin.Models;
+using Anikin.Services;
 using Anikin.Views.BottomSheets;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -45,8 +46,7 @@ public partial class AppUpdateViewModel(IGitHubClient gitHubClient, Settings set
         {
             var asset = _release.Assets[0];
             var path = Path.Combine(FileSystem.AppDataDirectory, asset.Name);
-            using var http = new HttpClient();
-            await File.WriteAllBytesAsync(path, await http.GetByteArrayAsync(asset.BrowserDownloadUrl));
+            await Downloads.SaveAsync(asset.BrowserDownloadUrl, path);
             await Launcher.OpenAsync(new OpenFileRequest(asset.Name, new ReadOnlyFile(path)));
         }
         catch (Exception e)

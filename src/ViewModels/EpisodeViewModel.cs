@@ -58,8 +58,7 @@ public partial class EpisodeViewModel(Media entity, ProviderService providerServ
             var query = Query;
             SearchingText = $"Searching : {query}";
             var results = await _provider.SearchAsync(query);
-            var match = results.FirstOrDefault(r => string.Equals(r.Title, query, StringComparison.OrdinalIgnoreCase))
-                ?? results.FirstOrDefault();
+            var match = ProviderService.BestMatch(results, r => r.Title, query);
             if (match is null)
             {
                 SearchingText = $"Nothing found for {query}";
@@ -150,11 +149,12 @@ public partial class EpisodeViewModel(Media entity, ProviderService providerServ
                     return;
                 }
             }
-            catch (Exception e) when (settings.EnableDeveloperMode)
+            catch (Exception e)
             {
-                await settings.ShowErrorAsync(e);
+                // A failing server is skipped; Developer Mode says why.
+                if (settings.EnableDeveloperMode)
+                    await settings.ShowErrorAsync(e);
             }
-            catch (Exception) { }
         }
         await CommunityToolkit.Maui.Alerts.Toast.Make("No video source found").Show();
     }

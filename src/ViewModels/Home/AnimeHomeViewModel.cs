@@ -42,8 +42,7 @@ public partial class AnimeHomeViewModel(AniClient client, Settings settings, Pro
         {
             var url = media.Cover.ExtraLargeImageUrl;
             var path = Path.Combine(FileSystem.AppDataDirectory, $"{media.Id}{Path.GetExtension(url.AbsolutePath)}");
-            using var http = new HttpClient();
-            await File.WriteAllBytesAsync(path, await http.GetByteArrayAsync(url));
+            await Downloads.SaveAsync(url.AbsoluteUri, path);
             await CommunityToolkit.Maui.Alerts.Toast.Make($"Saved {Path.GetFileName(path)}").Show();
         }
         catch (Exception e)

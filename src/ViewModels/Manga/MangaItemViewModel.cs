@@ -51,8 +51,7 @@ public partial class MangaItemViewModel(Media media, ProviderService providerSer
             var title = Media.Title.PreferredTitle;
             SearchingText = $"Searching : {title}";
             var results = await _provider.SearchAsync(title);
-            var match = results.FirstOrDefault(r => string.Equals(r.Title, title, StringComparison.OrdinalIgnoreCase))
-                ?? results.FirstOrDefault();
+            var match = ProviderService.BestMatch(results, r => r.Title, title);
             if (match is null)
                 SearchingText = $"Nothing found for {title}";
             else
