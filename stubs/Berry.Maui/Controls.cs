@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 
 [assembly: XmlnsDefinition("https://schemas.jerry08/dotnet/2023/maui", "Berry.Maui.Controls", AssemblyName = "Berry.Maui")]
 [assembly: XmlnsDefinition("https://schemas.jerry08/dotnet/2023/maui", "Berry.Maui.Behaviors", AssemblyName = "Berry.Maui")]
+[assembly: XmlnsDefinition("https://schemas.zendenia/dotnet/2023/maui", "Berry.Maui.Behaviors", AssemblyName = "Berry.Maui")]
 
 namespace Berry.Maui
 {
