@@ -26,6 +26,7 @@ public class EpisodeTests
         Assert.Equal(["1 - 50", "51 - 100", "101 - 120"], episodes.Ranges.Select(r => r.Name));
         Assert.Equal(50, episodes.Entities.Count);
         Assert.Contains("Label \"Found : Steel Journey\"", app.Screen);
+        Assert.Contains("Label \"1 - 50\"", app.Screen);
 
         await Tap(Text(app.Page, "101 - 120"));
         Assert.Equal(101, episodes.Entities[0].Number);
@@ -36,6 +37,7 @@ public class EpisodeTests
         Assert.Equal("Found : Steel Journey (Dub)", episodes.SearchingText);
         Assert.Equal(["1 - 12"], episodes.Ranges.Select(r => r.Name));
         Assert.Contains("Label \"Dubbed\"", app.Screen);
+        Assert.Contains("Label \"1 - 12\"", app.Screen);
     }
 
     [Fact]

@@ -66,8 +66,8 @@ sealed class TestApp : IDisposable
     public string Screen => Device.Screen.Print(Window.Page);
     public static List<string> Opened => DeviceStandIns.Launcher.Opened;
 
-    /// <summary>Every element under the root, with the cells a renderer makes for lists.</summary>
-    public static IEnumerable<Element> All(Element root) =>
+    /// <summary>Every visible element under the root, with the cells a renderer makes for lists.</summary>
+    public static IEnumerable<Element> All(Element root) => root is VisualElement { IsVisible: false } ? [] :
         new[] { root }.Concat((root is ItemsView list ? Device.Screen.Realize(list) : ((IVisualTreeElement)root).GetVisualChildren().OfType<Element>()).SelectMany(All));
 
     public static T Find<T>(Element root, Func<T, bool> match = null) => All(root).OfType<T>().First(e => match?.Invoke(e) ?? true);

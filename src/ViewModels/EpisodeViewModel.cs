@@ -92,6 +92,7 @@ public partial class EpisodeViewModel(Media entity, ProviderService providerServ
             var part = episodes.Skip(i).Take(RangeSize).ToList();
             Ranges.Add(new EpisodeRange { Name = $"{part[0].Number} - {part[^1].Number}", Episodes = part });
         }
+        OnPropertyChanged(nameof(Ranges));
         Entities = [];
         if (Ranges.Count > 0)
             RangeSelected(Ranges[0]);
