@@ -47,12 +47,16 @@ public class MangaPageTests
         using var _ = app;
         await Run(Find<Button>(app.Page, b => b.Text == "Change source").Command);
         var sheet = Assert.IsType<ChangeMangaSourceSheet>(Sheet);
-        Assert.True(Find<RadioButton>(sheet, r => (string)r.Content == "Alpha Manga").IsChecked);
+        Assert.Contains("RadioButton \"Alpha Manga\" (checked)", app.Screen);
+        Assert.Contains("RadioButton \"Beta Manga\"\n", app.Screen.ReplaceLineEndings("\n"));
 
         Find<RadioButton>(sheet, r => (string)r.Content == "Beta Manga").IsChecked = true;
         await manga.LoadAsync();
         Assert.Null(Sheet);
         Assert.Equal(5, Chapters(app).Length);
+        await Run(Find<Button>(app.Page, b => b.Text == "Change source").Command);
+        Assert.Contains("RadioButton \"Beta Manga\" (checked)", app.Screen);
+        Assert.Contains("RadioButton \"Alpha Manga\"\n", app.Screen.ReplaceLineEndings("\n"));
 
         var (again, _) = await OpenAsync(app.DataDirectory);
         using var __ = again;

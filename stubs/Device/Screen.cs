@@ -43,6 +43,7 @@ public static class Screen
             Image image => $"Image {Describe(image.Source)}",
             Switch toggle => $"Switch {(toggle.IsToggled ? "on" : "off")}",
             Picker picker => $"Picker {picker.SelectedItem}",
+            RadioButton radio => $"RadioButton \"{radio.Content}\"{(radio.IsChecked ? " (checked)" : "")}",
             ActivityIndicator => "(loading)",
             MaterialUnderlinedTabItem tab => tab.IsSelected ? "Tab (selected)" : "Tab",
             ItemsView list => $"List ({Realize(list).Count} shown)",
