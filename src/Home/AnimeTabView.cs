@@ -290,8 +290,7 @@ public partial class AnimeTabView : DelayedView
     /// </summary>
     private InvisibleCollectionView CreateCarouselCollectionView(string bindingPath)
     {
-        // Visibility comes from IsBusy and Ranges together, passed through the converter with true
-        // as its parameter.
+        // Visible once IsBusy is false and Ranges holds items.
         return new InvisibleCollectionView
         {
             ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
@@ -335,10 +334,10 @@ public partial class AnimeTabView : DelayedView
             {
                 Bindings =
                 {
-                    new Binding("IsBusy"),
-                    new Binding("Ranges")
+                    new Binding("IsBusy", converter: Resources["InvertedBoolConverter"] as IValueConverter),
+                    new Binding("Ranges", converter: Resources["IsListNotNullOrEmptyConverter"] as IValueConverter)
                 },
-                Converter = Resources["IsListNotNullOrEmptyConverter"] as IMultiValueConverter,
+                Converter = new VariableMultiValueConverter { ConditionType = MultiBindingCondition.All },
                 ConverterParameter = true
             }
         ));

@@ -77,19 +77,27 @@ namespace CommunityToolkit.Maui.Converters
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => value is not true;
     }
 
-    /// <summary>True for a list with items; given several values, true when none is null or an empty list.</summary>
-    public class IsListNotNullOrEmptyConverter : IValueConverter, IMultiValueConverter
+    /// <summary>True for a list with items.</summary>
+    public class IsListNotNullOrEmptyConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
             value is IEnumerable list && list.GetEnumerator().MoveNext();
 
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
+            throw new NotSupportedException();
+    }
+
+    public enum MultiBindingCondition { All }
+
+    /// <summary>With ConditionType All: true when every value is true.</summary>
+    public class VariableMultiValueConverter : IMultiValueConverter
+    {
+        public MultiBindingCondition ConditionType { get; set; }
+
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) =>
-            values.All(v => v is not null && (v is not IEnumerable list || list.GetEnumerator().MoveNext()));
+            values.All(v => v is true);
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture) =>
-            throw new NotSupportedException();
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
             throw new NotSupportedException();
     }
 
