@@ -21,27 +21,27 @@ public partial class EpisodesTabView : ContentView
         internal abstract object LoadDataTemplate();
     }
 
-    sealed class sg_dtfactory____XamlGeneratedDataTemplate_0 : TemplateFactory
+    sealed class AnimeInfoTemplateFactory : TemplateFactory
     {
         internal override object LoadDataTemplate() => new AnimeInfoTemplateView();
     }
 
-    sealed class sg_dtfactory____XamlGeneratedDataTemplate_1 : TemplateFactory
+    sealed class EpisodeTemplateFactory : TemplateFactory
     {
         internal override object LoadDataTemplate() => new EpisodeTemplateView();
     }
 
-    sealed class sg_dtfactory____XamlGeneratedDataTemplate_2 : TemplateFactory
+    sealed class FullEpisodeTemplateFactory : TemplateFactory
     {
         internal override object LoadDataTemplate() => new FullEpisodeTemplateView();
     }
 
-    sealed class sg_dtfactory____XamlGeneratedDataTemplate_3 : TemplateFactory
+    sealed class SemiEpisodeTemplateFactory : TemplateFactory
     {
         internal override object LoadDataTemplate() => new SemiEpisodeTemplateView();
     }
 
-    sealed class sg_dtfactory____XamlGeneratedDataTemplate_4 : TemplateFactory
+    sealed class EpisodeRangeTemplateFactory : TemplateFactory
     {
         internal override object LoadDataTemplate() => new AnimeTypeRangeTemplateView();
     }

@@ -23,7 +23,7 @@ public partial class AnimeTabView : DelayedView
 
         // A DataTemplate keeps the anime list from being built at construction; it is created only
         // when the tab is shown.
-        DelayedContent = new DataTemplate(LoadDataTemplate);
+        DelayedContent = new DataTemplate(LoadRangeTemplate);
 
         CarouselContent.Content = CreateCarouselCollectionView("PopularMedias");
     }
@@ -32,5 +32,5 @@ public partial class AnimeTabView : DelayedView
 
     object CreateAnimeCarouselDataTemplate() => CarouselItemTemplate.CreateContent();
 
-    object CreateRangeTemplate() => LoadDataTemplate();
+    object CreateRangeTemplate() => LoadRangeTemplate();
 }

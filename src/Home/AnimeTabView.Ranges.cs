@@ -14,5 +14,5 @@ public partial class AnimeTabView : DelayedView
     /// <summary>
     /// Each call returns a new view, so nothing is reused between loads.
     /// </summary>
-    object LoadDataTemplate() => new AnimeTypeRangeTemplateView();
+    object LoadRangeTemplate() => new AnimeTypeRangeTemplateView();
 }

@@ -39,35 +39,35 @@ namespace Anikin.Views {
             resources.Add("RatingConverter", new RatingConverter());
 
             var animeInfoDataTemplate = new DataTemplate();
-            var animeInfoFactory = new sg_dtfactory____XamlGeneratedDataTemplate_0();
+            var animeInfoFactory = new AnimeInfoTemplateFactory();
             animeInfoFactory.parentValues = new object[] { animeInfoDataTemplate, resources, this };
             animeInfoFactory.root = this;
             animeInfoDataTemplate.LoadTemplate = animeInfoFactory.LoadDataTemplate;
             resources.Add("AnimeInfoDataTemplate", animeInfoDataTemplate);
 
             var episodeTemplate = new DataTemplate();
-            var episodeFactory = new sg_dtfactory____XamlGeneratedDataTemplate_1();
+            var episodeFactory = new EpisodeTemplateFactory();
             episodeFactory.parentValues = new object[] { episodeTemplate, resources, this };
             episodeFactory.root = this;
             episodeTemplate.LoadTemplate = episodeFactory.LoadDataTemplate;
             resources.Add("EpisodeTemplate", episodeTemplate);
 
             var fullEpisodeTemplate = new DataTemplate();
-            var fullEpisodeFactory = new sg_dtfactory____XamlGeneratedDataTemplate_2();
+            var fullEpisodeFactory = new FullEpisodeTemplateFactory();
             fullEpisodeFactory.parentValues = new object[] { fullEpisodeTemplate, resources, this };
             fullEpisodeFactory.root = this;
             fullEpisodeTemplate.LoadTemplate = fullEpisodeFactory.LoadDataTemplate;
             resources.Add("FullEpisodeTemplate", fullEpisodeTemplate);
 
             var semiEpisodeTemplate = new DataTemplate();
-            var semiEpisodeFactory = new sg_dtfactory____XamlGeneratedDataTemplate_3();
+            var semiEpisodeFactory = new SemiEpisodeTemplateFactory();
             semiEpisodeFactory.parentValues = new object[] { semiEpisodeTemplate, resources, this };
             semiEpisodeFactory.root = this;
             semiEpisodeTemplate.LoadTemplate = semiEpisodeFactory.LoadDataTemplate;
             resources.Add("SemiEpisodeTemplate", semiEpisodeTemplate);
 
             var episodeRangeTemplate = new DataTemplate();
-            var episodeRangeFactory = new sg_dtfactory____XamlGeneratedDataTemplate_4();
+            var episodeRangeFactory = new EpisodeRangeTemplateFactory();
             episodeRangeFactory.parentValues = new object[] { episodeRangeTemplate, resources, this };
             episodeRangeFactory.root = this;
             episodeRangeTemplate.LoadTemplate = episodeRangeFactory.LoadDataTemplate;
