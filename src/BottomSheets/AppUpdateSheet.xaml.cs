@@ -15,13 +15,13 @@ public partial class AppUpdateSheet : BaseBottomSheetView
         // 24.
         var statusBarHeight = Berry.Maui.ApplicationEx.GetStatusBarHeight() / Microsoft.Maui.Devices.DeviceDisplay.MainDisplayInfo.Density;
 
-        double topMargin = 0;
-        double bottomMargin = 10;
+        double bottomMargin = 0;
+        double topMargin = 10;
 
         // With no status bar, only the base 10 applies.
         if (statusBarHeight > 0)
-            bottomMargin += statusBarHeight;
+            topMargin += statusBarHeight;
 
-        MainGrid.Margin = new Thickness(5, bottomMargin, 5, topMargin);
+        MainGrid.Margin = new Thickness(5, topMargin, 5, bottomMargin);
     }
 }

@@ -11,7 +11,7 @@ public partial class MangaCoverImageSheet : BaseBottomSheetView
         // Status bar height comes in physical pixels; dividing by display density gives
         // device-independent units, e.g. 72 px at density 3 is 24.
         var statusBarHeight = ApplicationEx.GetStatusBarHeight() / DeviceDisplay.MainDisplayInfo.Density;
-        var defaultMarginTop = 5.0;
+        var sideMargin = 5.0;
         var marginTop = 10.0;
         // Zero height leaves only the 10-unit top gap.
         if (statusBarHeight > 0)
@@ -20,6 +20,6 @@ public partial class MangaCoverImageSheet : BaseBottomSheetView
         }
 
         MainGrid.Margin = new Thickness(
-            defaultMarginTop, marginTop, defaultMarginTop, 0);
+            sideMargin, marginTop, sideMargin, 0);
     }
 }
