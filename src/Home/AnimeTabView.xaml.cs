@@ -15,11 +15,7 @@ public partial class AnimeTabView : DelayedView
         InitializeComponent();
 
         // The factory runs for each materialized item, giving every item its own card.
-        MainTemplate = new DataTemplate(() =>
-        {
-            var card = new AnimeItemView();
-            return card;
-        });
+        MainTemplate = new DataTemplate(() => new AnimeItemView());
 
         // A DataTemplate keeps the anime list from being built at construction; it is created only
         // when the tab is shown.

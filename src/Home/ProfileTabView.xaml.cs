@@ -13,7 +13,5 @@ public partial class ProfileTabView : ContentView
         // Builds the XAML tree; the x:Reference bindings to "this" and ThemePicker resolve only
         // after this.
         InitializeComponent();
-
-        Loaded += (s, e) => { };
     }
 }
